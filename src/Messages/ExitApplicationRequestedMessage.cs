@@ -1,0 +1,11 @@
+namespace ZenteLio.Messages
+{
+    using GalaSoft.MvvmLight.Messaging;
+
+    /// <summary>
+    /// Sent when the user asks to exit.
+    /// </summary>
+    public class ExitApplicationRequestedMessage : MessageBase
+    {
+    }
+}
