@@ -3,6 +3,7 @@ using System.Threading.Tasks;
 using CalrotorAPI;
 using ZenteLio.Model;
 using ZenteLio.Model.Video;
+using Video = ZenteLio.Model.Video.Video;
 
 namespace ZenteLio.Services
 {

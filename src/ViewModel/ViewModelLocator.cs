@@ -1,5 +1,5 @@
 using GalaSoft.MvvmLight;
-using Microsoft.Practices.ServiceLocation;
+using CommonServiceLocator;
 using ZenteLio.Services;
 using ZenteLio.ViewModel.Dialogs;
 using GalaSoft.MvvmLight.Ioc;
@@ -31,12 +31,12 @@ namespace ZenteLio.ViewModel
             // rather than sharing one.
             SimpleIoc.Default.Register<ViewVideosViewModel>(() =>
             {
-                return new ViewVideosViewModel(VzaarDataServiceFactory.CreateNew());
+                return new ViewVideosViewModel(CalrotorDataServiceFactory.CreateNew());
             });
 
             SimpleIoc.Default.Register<ViewVideoDetailsViewModel>(() =>
             {
-                return new ViewVideoDetailsViewModel(VzaarDataServiceFactory.CreateNew());
+                return new ViewVideoDetailsViewModel(CalrotorDataServiceFactory.CreateNew());
             });
 
             SimpleIoc.Default.Register<ViewMainWindowHeaderViewModel>(() =>

@@ -19,7 +19,7 @@ namespace ZenteLio.ViewModel
 
         // Properties -----------------------------------------------------
 
-        private IVzaarDataService vzaarDataService;
+        private ICalrotorDataService vzaarDataService;
         
         /// <summary>
         /// Set true when a load starts and false only inside the service callback, so it stays true
@@ -148,7 +148,7 @@ namespace ZenteLio.ViewModel
         
         // Constructor ---------------------------------------------------
 
-        public ViewVideoDetailsViewModel(IVzaarDataService vzaarDataService)
+        public ViewVideoDetailsViewModel(ICalrotorDataService vzaarDataService)
         {
             this.vzaarDataService = vzaarDataService;
 
@@ -171,7 +171,7 @@ namespace ZenteLio.ViewModel
         {
             // Only requests started after this call use the new service. A request already in
             // flight still runs its callback.
-            vzaarDataService = VzaarDataServiceFactory.CreateNew();
+            vzaarDataService = CalrotorDataServiceFactory.CreateNew();
         }
 
         private void PopulateVideoDetails(int videoId)

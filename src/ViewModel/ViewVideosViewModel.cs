@@ -5,18 +5,19 @@ using System.Windows.Input;
 using GalaSoft.MvvmLight;
 using GalaSoft.MvvmLight.Command;
 using GalaSoft.MvvmLight.Messaging;
-using VzaarAPI;
+using CalrotorAPI;
 using ZenteLio.Helpers;
 using ZenteLio.Messages;
 using ZenteLio.Model.Video;
 using ZenteLio.Services;
 using ZenteLio.Views.Controls;
+using Video = ZenteLio.Model.Video.Video;
 
 namespace ZenteLio.ViewModel
 {
     public class ViewVideosViewModel : ViewModelBase
     {
-        private IVzaarDataService vzaarDataService;
+        private ICalrotorDataService vzaarDataService;
         /// <summary>
         /// Used both as the page size sent to GetVideos and as the divisor for TotalPages, so the
         /// two stay consistent.
@@ -27,7 +28,7 @@ namespace ZenteLio.ViewModel
         private bool isLoading;
         private IEnumerable<Video> videos;
 
-        public ViewVideosViewModel(IVzaarDataService vzaarDataService)
+        public ViewVideosViewModel(ICalrotorDataService vzaarDataService)
         {
             this.vzaarDataService = vzaarDataService;
             CurrentPage = 1;
@@ -49,7 +50,7 @@ namespace ZenteLio.ViewModel
         private void HandleAccountChange(SelectedAccountChangedMessage selectedAccountChangedMessage)
         {
             // A fresh service is built before the refresh so both loads below go through it.
-            vzaarDataService = VzaarDataServiceFactory.CreateNew();
+            vzaarDataService = CalrotorDataServiceFactory.CreateNew();
             RefreshData();
         }
 

@@ -1,7 +1,7 @@
 using System;
 using System.Linq;
 using System.ComponentModel;
-using VzaarAPI;
+using CalrotorAPI;
 
 namespace ZenteLio.Model.Video
 {
@@ -57,8 +57,8 @@ namespace ZenteLio.Model.Video
         public string Filename { get; set; }
         
 
-        VzaarAPI.VideoProfile profile;
-        public VzaarAPI.VideoProfile Profile {
+        CalrotorAPI.VideoProfile profile;
+        public CalrotorAPI.VideoProfile Profile {
             get { return profile; }
             set
             {
@@ -292,7 +292,7 @@ namespace ZenteLio.Model.Video
         {
             // Width limits apply only to the custom profile. Any other profile accepts any width,
             // including 0.
-            if (this.Profile != VideoProfile.custom)
+            if (this.Profile != VideoProfile.Custom)
                 return null;
             // Both bounds are inclusive: 1 and 9999 pass, 0 and 10000 fail.
             if ((width < MinWidth) || (width > MaxWidth))
@@ -304,7 +304,7 @@ namespace ZenteLio.Model.Video
         private string ValidateCustomBitrate(int bitrate)
         {
             // Bitrate limits apply only to the custom profile.
-            if (this.Profile != VideoProfile.custom)
+            if (this.Profile != VideoProfile.Custom)
                 return null;
             // Both bounds are inclusive: 128 and 3072 pass, 127 and 3073 fail.
             if ((bitrate < MinBitrate) || (bitrate > MaxBitrate))
