@@ -1,0 +1,10 @@
+namespace ZenteLio.Views
+{
+    public partial class ViewVideoDetails
+    {
+        public ViewVideoDetails()
+        {
+            this.InitializeComponent();
+        }
+    }
+}

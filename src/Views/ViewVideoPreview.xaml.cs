@@ -1,0 +1,10 @@
+namespace ZenteLio.Views
+{
+    public partial class ViewVideoPreview
+    {
+        public ViewVideoPreview()
+        {
+            this.InitializeComponent();
+        }
+    }
+}

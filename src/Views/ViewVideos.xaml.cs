@@ -1,0 +1,10 @@
+namespace ZenteLio.Views
+{
+    public partial class ViewVideos
+    {
+        public ViewVideos()
+        {
+            this.InitializeComponent();
+        }
+    }
+}
