@@ -1,0 +1,28 @@
+namespace ZenteLio
+{
+    using System.ComponentModel;
+    using GalaSoft.MvvmLight.Messaging;
+    using ZenteLio.Messages;
+
+    public partial class MainWindow
+    {
+        public MainWindow()
+        {
+            InitializeComponent();
+            // The tray icon goes on while the window is hidden, so it is made now, not on Loaded.
+            trayIcon.ForceCreate(false);
+            Messenger.Default.Register<ShowApplicationMessage>(this, msg =>
+            {
+                Show();
+                Activate();
+            });
+        }
+
+        private void MainWindow_OnClosing(object sender, CancelEventArgs e)
+        {
+            // Closing only hides the window: the program goes on in the tray until Exit.
+            e.Cancel = true;
+            Hide();
+        }
+    }
+}

@@ -1,0 +1,10 @@
+namespace ZenteLio.Views
+{
+    public partial class ViewMainWindowFooter
+    {
+        public ViewMainWindowFooter()
+        {
+            this.InitializeComponent();
+        }
+    }
+}

@@ -1,0 +1,10 @@
+namespace ZenteLio.Views
+{
+    public partial class ViewNotifyPopup
+    {
+        public ViewNotifyPopup()
+        {
+            this.InitializeComponent();
+        }
+    }
+}
