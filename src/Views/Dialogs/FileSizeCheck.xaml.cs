@@ -29,6 +29,15 @@ namespace ZenteLio.Views.Dialogs
             // Waits for Loaded because the native window handle does not exist before the window
             // is shown.
             Loaded += (sender, args) => SetNativeStyle();
+            // The caller fills Files and MaxUploadSizeString before ShowDialog, so they are bound
+            // when the dialog loads.
+            Loaded += (sender, args) => DataContext = this;
+        }
+
+        private void ButtonOk_OnClick(object sender, RoutedEventArgs e)
+        {
+            // Hidden rather than closed, so ShowDialog returns and the caller's Close ends it.
+            Hide();
         }
 
         private void SetNativeStyle()
