@@ -1,7 +1,7 @@
 using System.Collections.Generic;
 using System.Windows.Input;
 using GalaSoft.MvvmLight;
-using GalaSoft.MvvmLight.Command;
+using GalaSoft.MvvmLight.CommandWpf;
 using ZenteLio.Messages;
 using ZenteLio.Helpers;
 using GalaSoft.MvvmLight.Messaging;
