@@ -9,8 +9,6 @@ namespace ZenteLio
         public MainWindow()
         {
             InitializeComponent();
-            // The tray icon goes on while the window is hidden, so it is made now, not on Loaded.
-            trayIcon.ForceCreate(false);
             Messenger.Default.Register<ShowApplicationMessage>(this, msg =>
             {
                 Show();

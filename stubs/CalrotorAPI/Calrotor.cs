@@ -55,6 +55,9 @@ namespace CalrotorAPI
                 .Skip((request.page - 1) * request.count).Take(request.count).ToList();
         }
 
+        /// <summary>
+        /// The details of the user this client was made for, whose name the caller passes again.
+        /// </summary>
         public User GetUserDetails(string userName)
         {
             var limit = Environment.GetEnvironmentVariable("CALROTOR_MAX_UPLOAD_BYTES");
