@@ -49,6 +49,15 @@ namespace CalrotorAPI
             }
         }
 
+        private static long MaxUploadBytes
+        {
+            get
+            {
+                var limit = Environment.GetEnvironmentVariable("CALROTOR_MAX_UPLOAD_BYTES");
+                return limit == null ? DefaultMaxUploadBytes : long.Parse(limit);
+            }
+        }
+
         public IEnumerable<Video> GetVideoList(VideoListRequest request)
         {
             return LoadAll().OrderByDescending(v => v.Id)
@@ -60,8 +69,7 @@ namespace CalrotorAPI
         /// </summary>
         public User GetUserDetails(string userName)
         {
-            var limit = Environment.GetEnvironmentVariable("CALROTOR_MAX_UPLOAD_BYTES");
-            return new User(LoadAll().Count(), limit == null ? DefaultMaxUploadBytes : long.Parse(limit));
+            return new User(LoadAll().Count, MaxUploadBytes);
         }
 
         public VideoDetails GetVideoDetails(VideoDetailsRequest request)
@@ -83,10 +91,10 @@ namespace CalrotorAPI
                 throw new ArgumentException(string.Format("Files of type '{0}' are not accepted", Path.GetExtension(filePath)));
             }
 
-            long size = new FileInfo(filePath).Length, limit = GetUserDetails(userName).GetMaxFileSize();
-            if (size > limit)
+            var size = new FileInfo(filePath).Length;
+            if (size > MaxUploadBytes)
             {
-                throw new ArgumentException(string.Format("The file has {0} bytes, more than the limit of {1}", size, limit));
+                throw new ArgumentException(string.Format("The file has {0} bytes, more than the limit of {1}", size, MaxUploadBytes));
             }
 
             Directory.CreateDirectory(UserFolder);
