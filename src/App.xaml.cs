@@ -20,6 +20,7 @@ namespace ZenteLio
             base.OnStartup(e);
             DispatcherHelper.Initialize();
             Constants.LoginUrl = ConfigurationManager.AppSettings["LoginUrl"] ?? Constants.LoginUrl;
+            Constants.LatestVersionUrl = ConfigurationManager.AppSettings["LatestVersionUrl"] ?? Constants.LatestVersionUrl;
             AccountProvider.All = ProfileManager.Load().ToList();
             AccountProvider.Current = AccountProvider.All.FirstOrDefault();
             Messenger.Default.Register<ExitApplicationMessage>(this, msg => Shutdown());

@@ -11,5 +11,10 @@ namespace ZenteLio.Helpers
         /// </summary>
         public static string LoginUrl = "http://winapp.example/login";
 
+        /// <summary>
+        /// Address of the published plain-text file whose first line is the newest version.
+        /// </summary>
+        public static string LatestVersionUrl = "http://downloads.example/app/uploader/win/version.txt";
+
     }
 }

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.IO;
 using System.Linq;
 using System.Threading.Tasks;
 using CalrotorAPI;
@@ -59,6 +60,21 @@ namespace ZenteLio.Tests
 
             TestStore.WaitUntil(() => account.MaxUploadFileSizeBytes != null);
             Assert.Equal(5000, account.MaxUploadFileSizeBytes);
+        }
+
+        [Fact]
+        public void OnlyAHigherPublishedVersionIsNewerAndAnUnreadableAddressIsNot()
+        {
+            var published = store.File("version.txt", 0);
+            Constants.LatestVersionUrl = new Uri(published).AbsoluteUri;
+            var current = VersionHelper.GetCurrentVersion();
+
+            File.WriteAllText(published, current.MajorVersion + "." + (current.MinorVersion + 1) + "\nthe newest");
+            Assert.True(VersionHelper.IsNewerVersionPublished());
+            File.WriteAllText(published, current.MajorVersion + "." + current.MinorVersion);
+            Assert.False(VersionHelper.IsNewerVersionPublished());
+            Constants.LatestVersionUrl = new Uri(Path.Combine(store.Folder, "missing.txt")).AbsoluteUri;
+            Assert.False(VersionHelper.IsNewerVersionPublished());
         }
     }
 }
