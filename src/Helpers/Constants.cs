@@ -9,12 +9,12 @@ namespace ZenteLio.Helpers
         /// <summary>
         /// Address opened for signing in.
         /// </summary>
-        public static string LoginUrl = "http://winapp.example/login";
+        public static string LoginUrl = "https://winapp.example/login";
 
         /// <summary>
         /// Address of the published plain-text file whose first line is the newest version.
         /// </summary>
-        public static string LatestVersionUrl = "http://downloads.example/app/uploader/win/version.txt";
+        public static string LatestVersionUrl = "https://downloads.example/app/uploader/win/version.txt";
 
     }
 }

@@ -8,7 +8,7 @@ namespace ZenteLio.Helpers
     {
         /// <summary>
         /// Returns the first attribute's description, or the member name when the field has no
-        /// attributes at all.
+        /// attributes or the first is not a description.
         /// </summary>
         public static string GetDescription(this Enum enumObj)
         {
@@ -24,10 +24,10 @@ namespace ZenteLio.Helpers
             }
             else
             {
-                // Only the first attribute is examined; if it is not a DescriptionAttribute,
-                // attrib is null.
+                // Only the first attribute is examined; if it is not a DescriptionAttribute, the
+                // member name is returned.
                 DescriptionAttribute attrib = attribArray[0] as DescriptionAttribute;
-                return attrib.Description;
+                return attrib == null ? enumObj.ToString() : attrib.Description;
             }
         }
     }

@@ -38,8 +38,7 @@ namespace ZenteLio.Helpers
                     return;
                 }
 
-                // Nullable enums such as MyEnum? are accepted by checking their underlying type,
-                // but the type as given is what gets stored.
+                // Nullable enums such as MyEnum? are accepted and stored as their underlying type.
                 var enumType = Nullable.GetUnderlyingType(value) ?? value;
 
                 if (enumType.IsEnum == false)
@@ -47,7 +46,7 @@ namespace ZenteLio.Helpers
                     throw new ArgumentException("Type must be an Enum.");
                 }
 
-                _enumType = value;
+                _enumType = enumType;
             }
         }
 

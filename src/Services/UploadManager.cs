@@ -266,7 +266,9 @@ namespace ZenteLio.Services
             DispatcherHelper.CheckBeginInvokeOnUI(delegate
             {
                 var videoUpload = this.videoUploads.Where(v => v.VideoUpload.UploadId == fileId).Select(v => v.VideoUpload).FirstOrDefault();
-                if (videoUpload != null)
+                // A report that arrives after the worker has ended the transfer leaves its status
+                // as it is.
+                if (videoUpload != null && videoUpload.VideoUploadStatus == VideoUploadStatus.InProgress)
                 {
                     // A byte count of -1 marks the end of the transfer, switching the upload to
                     // Processing.
@@ -308,10 +310,13 @@ namespace ZenteLio.Services
         {
             // Matched by reference, so only the same VideoUpload instance that was queued is
             // found.
-            var uploadItem = this.videoUploads.FirstOrDefault(v => v.VideoUpload == videoUpload);
-            if (uploadItem != null)
+            lock (this.videoDataLock)
             {
-                uploadItem.CancelToken.IsCancelled = value;
+                var uploadItem = this.videoUploads.FirstOrDefault(v => v.VideoUpload == videoUpload);
+                if (uploadItem != null)
+                {
+                    uploadItem.CancelToken.IsCancelled = value;
+                }
             }
         }
 

@@ -20,6 +20,7 @@ namespace ZenteLio.ViewModel
         // Properties -----------------------------------------------------
 
         private ICalrotorDataService vzaarDataService;
+        private int requestedVideoId;
         
         /// <summary>
         /// Set true when a load starts and false only inside the service callback, so it stays true
@@ -152,8 +153,8 @@ namespace ZenteLio.ViewModel
         {
             this.vzaarDataService = vzaarDataService;
 
-            // Every selection starts a new request. Whichever callback runs last decides what the
-            // panel shows.
+            // Every selection starts a new request. Only the reply for the latest selection fills
+            // the panel.
             Messenger.Default.Register<VideoSelectedMessage>(this, videoSelectedMessage => PopulateVideoDetails(videoSelectedMessage.SelectedVideoId));
 
             // A new account needs a new data service, so later selections load through that
@@ -177,8 +178,11 @@ namespace ZenteLio.ViewModel
         private void PopulateVideoDetails(int videoId)
         {
             IsLoading = true;
+            requestedVideoId = videoId;
             vzaarDataService.GetVideoDetails(videoId, videoDetails =>
                                                           {
+                                                              // A reply for an earlier selection is dropped.
+                                                              if (videoId != requestedVideoId) return;
                                                               // The id comes from the requested argument, not from
                                                               // the response, so the browser command opens the
                                                               // page of the video that was asked for.

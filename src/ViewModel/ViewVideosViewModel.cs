@@ -25,6 +25,7 @@ namespace ZenteLio.ViewModel
         private const int VideosPerPage = 20;
         private int totalPages;
         private int currentPage;
+        private int requestedPage;
         private bool isLoading;
         private IEnumerable<Video> videos;
 
@@ -114,8 +115,11 @@ namespace ZenteLio.ViewModel
         {
             // Cleared only inside the callback, so IsLoading stays true until GetVideos answers.
             IsLoading = true;
+            requestedPage = pageNumber;
             vzaarDataService.GetVideos(VideosPerPage, pageNumber, v =>
                 {
+                    // A reply for a page asked before the latest is dropped.
+                    if (pageNumber != requestedPage) return;
                     Videos = v;
                     IsLoading = false;
                 });

@@ -139,8 +139,9 @@ namespace ZenteLio.Views
             if (filesBelowMaxFileSize.Any())
             {
                 // The same selection window is reused for every batch. Init loads the new files
-                // before it is shown modally.
+                // before it is shown modally, owned by the window that holds this control by now.
                 ViewUploadSelectionInstance.Init(filesBelowMaxFileSize);
+                ViewUploadSelectionInstance.Owner = Window.GetWindow(this);
                 ViewUploadSelectionInstance.ShowDialog(); 
             }
         }

@@ -38,6 +38,10 @@ namespace ZenteLio.Tests
         [Fact]
         public void AnInvalidCustomWidthDisablesAddAndAddAllAndApplyToAllCopiesTheEncoding()
         {
+            // The encoding list is listed from a profile type, which may be given as nullable.
+            var profiles = (EnumerationExtension.EnumerationMember[])new EnumerationExtension(typeof(VideoProfile?)).ProvideValue(null);
+            Assert.Contains(profiles, p => VideoProfile.Custom.Equals(p.Value));
+
             var first = selection.VideoUploads[0];
             first.Profile = VideoProfile.Custom;
             first.CustomPixelsWide = 0;

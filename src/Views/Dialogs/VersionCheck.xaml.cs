@@ -27,7 +27,7 @@ namespace ZenteLio.Views.Dialogs
         private void ButtonYes_OnClick(object sender, RoutedEventArgs e)
         {
             // Opens the installer address with the shell's default handler.
-            Process.Start("http://downloads.example/app/uploader/win/setup.exe");
+            Process.Start("https://downloads.example/app/uploader/win/setup.exe");
             // Hidden rather than closed, so the window can be shown again.
             Hide();
         }

@@ -116,8 +116,8 @@ namespace ZenteLio.Views.Dialogs
         /// </param>
         private void BrowserWindowOnNavigating(object sender, NavigatingCancelEventArgs navigatingCancelEventArgs)
         {
-            // Set before the Uri checks, so it is also set for navigations that are cancelled
-            // below; it is cleared only in the Navigated handler.
+            // Set before the Uri checks; it is cleared in the Navigated handler, or below for the
+            // navigations that are cancelled, as Navigated does not follow them.
             this.ViewModel.IsLoading = true;
 
             if (navigatingCancelEventArgs.Uri == null)
@@ -130,6 +130,7 @@ namespace ZenteLio.Views.Dialogs
             {
                 // javascript: URIs are cancelled and never run inside the embedded browser.
                 navigatingCancelEventArgs.Cancel = true;
+                this.ViewModel.IsLoading = false;
                 return;
             }
 
@@ -165,6 +166,7 @@ namespace ZenteLio.Views.Dialogs
                 // Always cancelled, even when parsing fails, so the browser never tries to load
                 // the custom scheme itself.
                 navigatingCancelEventArgs.Cancel = true;
+                this.ViewModel.IsLoading = false;
 
                 if (!string.IsNullOrEmpty(profile) && !string.IsNullOrEmpty(hash))
                 {
