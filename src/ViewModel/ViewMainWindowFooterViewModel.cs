@@ -44,17 +44,17 @@ namespace ZenteLio.ViewModel
         }
 
 
-        private bool isVideoSummaryVisibile;
-        public bool IsVideoSummaryVisibile
+        private bool isVideoSummaryVisible;
+        public bool IsVideoSummaryVisible
         {
             get
             {
-                return this.isVideoSummaryVisibile;
+                return this.isVideoSummaryVisible;
             }
             set
             {
-                this.isVideoSummaryVisibile = value;
-                RaisePropertyChanged("IsVideoSummaryVisibile");
+                this.isVideoSummaryVisible = value;
+                RaisePropertyChanged("IsVideoSummaryVisible");
             }
         }
 
@@ -77,7 +77,7 @@ namespace ZenteLio.ViewModel
         {
             // Starts on the videos view, so the count is shown until a ShowUploadsMessage hides
             // it.
-            this.IsVideoSummaryVisibile = true;
+            this.IsVideoSummaryVisible = true;
             this.VideoUploadSummary = "No uploads";
             // Only major and minor are shown, e.g. 2.3 gives "v2.3".
             Helpers.Version version = VersionHelper.GetCurrentVersion();
@@ -103,13 +103,13 @@ namespace ZenteLio.ViewModel
             Messenger.Default.Register<ShowVideosMessage>(this,
                 (message) =>
                 {
-                    this.IsVideoSummaryVisibile = true;
+                    this.IsVideoSummaryVisible = true;
                 });
 
             Messenger.Default.Register<ShowUploadsMessage>(this,
                 (message) =>
                 {
-                    this.IsVideoSummaryVisibile = false;
+                    this.IsVideoSummaryVisible = false;
                 });
 
             // The footer does not open the dialog itself; whoever handles OpenLoginDialogMessage

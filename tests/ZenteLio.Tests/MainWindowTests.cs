@@ -38,11 +38,11 @@ namespace ZenteLio.Tests
 
             main.ShowUploadsCommand.Execute(null);
             Assert.True(main.IsUploadsVisible);
-            Assert.False(footer.IsVideoSummaryVisibile);
+            Assert.False(footer.IsVideoSummaryVisible);
 
             main.ShowVideosCommand.Execute(null);
             Assert.False(main.IsUploadsVisible);
-            Assert.True(footer.IsVideoSummaryVisibile);
+            Assert.True(footer.IsVideoSummaryVisible);
         }
 
         [Fact]
