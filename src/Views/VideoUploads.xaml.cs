@@ -149,8 +149,7 @@ namespace ZenteLio.Views
         private void ShowFileSizeErrors(List<string> filesExceedingMaxFileSize, long maxFileUploadSizeBytes)
         {
             var fileSizeCheckDialog = GetFileSizeCheck();
-            var maxUploadSizeBytesString = (VideoDisplayStrings.GetFileSize(maxFileUploadSizeBytes));
-            fileSizeCheckDialog.MaxUploadSizeString = maxUploadSizeBytesString;
+            fileSizeCheckDialog.MaxUploadSizeString = VideoDisplayStrings.GetFileSize(maxFileUploadSizeBytes);
             fileSizeCheckDialog.Files = new List<string>();
             foreach (var file in filesExceedingMaxFileSize)
             {

@@ -7,7 +7,7 @@ namespace ZenteLio.Model.Video
 {
     public class VideoUpload: INotifyPropertyChanged, IDataErrorInfo
     {
-        private Guid uploadId { get; set; }
+        private Guid uploadId;
 
         public Guid UploadId
         {
