@@ -18,7 +18,7 @@ namespace ZenteLio.Services
         /// </summary>
         private const int MaxRetries = 2;
         /// <summary>
-        /// Declared but not used by the shown code; retries are not delayed.
+        /// Declared but not used; retries are not delayed.
         /// </summary>
         private const int MillisecondsWaitBeforeRetry = 5000;
         public event Action<VideoUpload> UploadEvent;
@@ -150,8 +150,8 @@ namespace ZenteLio.Services
 
         private static void HandleFailedUpload(VideoUpload videoUpload, UploadResult result)
         {
-            // Each failure counts up; with MaxRetries 2 a fresh upload is tried at most three
-            // times before it stays in Error.
+            // Each failure counts up; with MaxRetries 2 a fresh upload is tried at most twice
+            // before it stays in Error.
             UpdateUpload(videoUpload, 0, result.Message, VideoUploadStatus.Error, videoUpload.RetryCount + 1);
         }
 
