@@ -103,13 +103,13 @@ namespace ZenteLio.ViewModel
             }
         }
         
-        private string frameGrabImage;
+        private string frameGrabImageUrl;
         public string FrameGrabImageUrl
         {
-            get { return frameGrabImage; }
+            get { return frameGrabImageUrl; }
             set
             {
-                frameGrabImage = value;
+                frameGrabImageUrl = value;
                 RaisePropertyChanged("FrameGrabImageUrl");
             }
         }

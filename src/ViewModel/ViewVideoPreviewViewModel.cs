@@ -14,7 +14,7 @@ namespace ZenteLio.ViewModel
     public class ViewVideoPreviewViewModel : ViewModelBase
     {
         private Uri videoUri;
-        private string selectUploadSize;
+        private string selectedUploadSize;
         private string selectedDestination;
         private string selectedEncodingProfile;
         private string selectedTitle;
@@ -31,13 +31,13 @@ namespace ZenteLio.ViewModel
             }
         }
 
-        public string SelectUploadSize
+        public string SelectedUploadSize
         {
-            get { return selectUploadSize; }
+            get { return selectedUploadSize; }
             set
             {
-                selectUploadSize = value;
-                RaisePropertyChanged("SelectUploadSize");
+                selectedUploadSize = value;
+                RaisePropertyChanged("SelectedUploadSize");
             }
         }
 
@@ -96,7 +96,7 @@ namespace ZenteLio.ViewModel
             // RelativeOrAbsolute lets a path that is not absolute become a relative Uri instead of
             // throwing UriFormatException.
             VideoUri = new Uri(videoUpload.FilePath, UriKind.RelativeOrAbsolute);
-            SelectUploadSize = videoUpload.Size;
+            SelectedUploadSize = videoUpload.Size;
             SelectedDescription = videoUpload.Description;
             SelectedTitle = videoUpload.Title;
             // For username "jo" this reads "jo on vzaar"; DestinationAccount must be non-null or

@@ -55,7 +55,7 @@ namespace ZenteLio.Tests
             Messenger.Default.Send(new VideoUploadSelectedMessage { VideoUpload = upload });
 
             Assert.Equal(new Uri(upload.FilePath), preview.VideoUri);
-            Assert.Equal("0.00MB", preview.SelectUploadSize);
+            Assert.Equal("0.00MB", preview.SelectedUploadSize);
             Assert.Equal("Clip", preview.SelectedTitle);
             Assert.Equal("A clip", preview.SelectedDescription);
             Assert.StartsWith("jo on ", preview.SelectedDestination);
